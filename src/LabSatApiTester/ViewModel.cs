@@ -14,7 +14,6 @@ namespace LabSatApi_Reflection
     using System.Net;
     using Melmevo.WPF.Utilities;
     using System.Windows.Input;
-    using GalaSoft.MvvmLight.Command;
     using GalaSoft.MvvmLight.Messaging;
     using System.IO;
 
