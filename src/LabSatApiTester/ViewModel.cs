@@ -58,7 +58,7 @@ namespace LabSatApi_Reflection
             {
                 if (string.Equals("IsBusy", e.PropertyName))
                 {
-                    this.isBusy = this.SetIsBusy();
+                    this.IsBusy = this.SetIsBusy();
                 }
             });
 
@@ -101,7 +101,7 @@ namespace LabSatApi_Reflection
 
             set
             {
-                this.serialNumbersOrIpAddresses = value.Split(Environment.NewLine.ToCharArray());
+                this.serialNumbersOrIpAddresses = value.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
                 ViewModel.IpAddresses.Clear();
                 ViewModel.SerialNumbers.Clear();
