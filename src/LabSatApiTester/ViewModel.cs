@@ -23,7 +23,7 @@ namespace LabSatApi_Reflection
         private ReadOnlyCollection<LabSatCommand> labSatCommands;
         private LabSatCommand selectedLabSatCommand;
         private string[] serialNumbersOrIpAddresses;
-        public string selectedapiversion;
+        public string selectedApiVersion;
 
         public Dictionary<string, string> APIVersions { get; set; } = new Dictionary<string, string>() { { "LabSatAPI", "LabSat 3" }, { "LabSat3WBAPI", "LabSat 3 Wideband" } };
         private Func<bool> InDesignMode = () =>
@@ -47,14 +47,14 @@ namespace LabSatApi_Reflection
 
             var types = labSatAPI.GetTypes();
                  
-            var labSat = (from t in types
-                          where !t.IsAbstract && t.GetInterface("ILabSatCommand") != null
-                          select t).ToList();
+            var commandTypes = (from t in types
+                                where !t.IsAbstract && t.GetInterface("ILabSatCommand") != null
+                                select t).ToList();
 
-            var ctukCommands = (from x in labSat
-                                select new LabSatCommand(this, x)).ToList();
+            var commands = (from x in commandTypes
+                            select new LabSatCommand(this, x)).ToList();
 
-            ctukCommands.ForEach(c => c.PropertyChanged += (s, e) =>
+            commands.ForEach(c => c.PropertyChanged += (s, e) =>
             {
                 if (string.Equals("IsBusy", e.PropertyName))
                 {
@@ -63,7 +63,7 @@ namespace LabSatApi_Reflection
             });
 
             this.RaisePropertyChangedOnUi(() => SelectedAPIVersion);
-            this.labSatCommands = new ReadOnlyCollection<LabSatCommand>(ctukCommands.OrderBy(i => i.Identifier).ToList());   
+            this.labSatCommands = new ReadOnlyCollection<LabSatCommand>(commands.OrderBy(i => i.Identifier).ToList());   
 
             this.RaisePropertyChangedOnUi(() => this.LabSatCommands);
             this.SelectedLabSatCommand = this.labSatCommands[0];
@@ -115,8 +115,8 @@ namespace LabSatApi_Reflection
                     }
                     else
                     {
-                        int tmp = 0;
-                        ViewModel.SerialNumbers.Add(int.TryParse(s, out tmp) ? tmp : 0);
+                        int serialNumber = 0;
+                        ViewModel.SerialNumbers.Add(int.TryParse(s, out serialNumber) ? serialNumber : 0);
                     }
                 }
 
@@ -130,12 +130,12 @@ namespace LabSatApi_Reflection
         {
             get
             {
-                return this.selectedapiversion;
+                return this.selectedApiVersion;
             }
 
             set
             {
-                this.selectedapiversion = value;
+                this.selectedApiVersion = value;
                 this.RaisePropertyChanged(() => SelectedAPIVersion);
                 this.LoadAPILibrary(SelectedAPIVersion);
             }
@@ -212,10 +212,10 @@ namespace LabSatApi_Reflection
                     object invokeValue = null;
                     if (method.HasProperties)
                     {
-                        var tmp = method.ParameterInformation.ParameterType.GetConstructor(new Type[0]);
-                        if (tmp != null)
+                        var parameterConstructor = method.ParameterInformation.ParameterType.GetConstructor(new Type[0]);
+                        if (parameterConstructor != null)
                         {
-                            invokeValue = tmp.Invoke(new object[] { });
+                            invokeValue = parameterConstructor.Invoke(new object[] { });
                             if (labSatProperty == null)
                             {
                                 foreach (LabSatProperty prop in method.Properties)
@@ -231,26 +231,26 @@ namespace LabSatApi_Reflection
                                         }
                                         else if (prop.IsInt32)
                                         {
-                                            int tmp2 = 0;
-                                            if (int.TryParse((string)prop.Value, out tmp2))
+                                            int intValue = 0;
+                                            if (int.TryParse((string)prop.Value, out intValue))
                                             {
-                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, tmp2, null);
+                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, intValue, null);
                                             }
                                         }
                                         else if (prop.IsDouble)
                                         {
-                                            double tmp3 = 0.00;
-                                            if (double.TryParse((string)prop.Value, out tmp3))
+                                            double doubleValue = 0.00;
+                                            if (double.TryParse((string)prop.Value, out doubleValue))
                                             {
-                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, tmp3, null);
+                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, doubleValue, null);
                                             }
                                         }
                                         else if (prop.IsSingle)
                                         {
-                                            float tmp4 = 0.00f;
-                                            if (float.TryParse((string)prop.Value, out tmp4))
+                                            float floatValue = 0.00f;
+                                            if (float.TryParse((string)prop.Value, out floatValue))
                                             {
-                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, tmp4, null);
+                                                method.ParameterInformation.ParameterType.GetProperty(prop.Name).SetValue(invokeValue, floatValue, null);
                                             }
                                         }
                                         else if (prop.IsEnum)
@@ -370,12 +370,12 @@ namespace LabSatApi_Reflection
         {
             object theCommand = null;
 
-            var commandCs = method.Command.IpAddress == null ? method.Command.CommandType.GetConstructor(new Type[] { typeof(int), typeof(string) }) :
-                                                                method.Command.CommandType.GetConstructor(new Type[] { typeof(string) });
-            if (commandCs != null)
+            var commandConstructor = method.Command.IpAddress == null ? method.Command.CommandType.GetConstructor(new Type[] { typeof(int), typeof(string) }) :
+                                                                        method.Command.CommandType.GetConstructor(new Type[] { typeof(string) });
+            if (commandConstructor != null)
             {
-                theCommand = method.Command.IpAddress == null ? commandCs.Invoke(new object[] { 3, method.Command.SerialNumber.ToString("000000")}) :
-                                                                commandCs.Invoke(new object[] { method.Command.IpAddress.ToString() });
+                theCommand = method.Command.IpAddress == null ? commandConstructor.Invoke(new object[] { 3, method.Command.SerialNumber.ToString("000000")}) :
+                                                                commandConstructor.Invoke(new object[] { method.Command.IpAddress.ToString() });
             }
 
             return theCommand;
