@@ -25,20 +25,17 @@ namespace LabSatApi_Reflection
             this.properties = new List<LabSatProperty>();
             this.ClearAllProperties = new MelmevoCommand(this.ExecuteClearAllProperties, this.CanClearAllProperties);
 
-            StringBuilder sb2 = new StringBuilder();
-            sb2.AppendLine(method.Name);
-
-            foreach (ParameterInfo pi2 in method.GetParameters())
+            foreach (ParameterInfo parameter in method.GetParameters())
             {
-                if (pi2.ParameterType.GetInterface("Melmevo.LabSatAPI.ILabSatCommandParameters") != null)
+                if (parameter.ParameterType.GetInterface("Melmevo.LabSatAPI.ILabSatCommandParameters") != null)
                 {
                     if (this.ParameterInformation == null)
                     {
-                        this.ParameterInformation = pi2;
-                        this.Name = pi2.ParameterType.Name;
+                        this.ParameterInformation = parameter;
+                        this.Name = parameter.ParameterType.Name;
 
                         // find the attributes (SubSection/ Command name)
-                        foreach (var attribute in pi2.ParameterType.GetCustomAttributes(true))
+                        foreach (var attribute in parameter.ParameterType.GetCustomAttributes(true))
                         {
                             var psProperty = attribute.GetType().GetProperty("ParentSubSection");
                             if (psProperty != null)
@@ -47,11 +44,11 @@ namespace LabSatApi_Reflection
                             }
                         }
 
-                        foreach (PropertyInfo pi in pi2.ParameterType.GetProperties())
+                        foreach (PropertyInfo parameterProperty in parameter.ParameterType.GetProperties())
                         {
-                            if (pi.GetSetMethod() != null)
+                            if (parameterProperty.GetSetMethod() != null)
                             {
-                                properties.Add(new LabSatProperty(pi, command.CommandName, this.ParentSubSection, command.CommandType.Assembly.GetName().Name));
+                                properties.Add(new LabSatProperty(parameterProperty, command.CommandName, this.ParentSubSection, command.CommandType.Assembly.GetName().Name));
                             }
                         }
                     }
