@@ -34,7 +34,7 @@ namespace LabSatApi_Reflection
                         this.IsEnum = true;
                         this.EnumType = enumType;
 
-                        var values = new List<string>(Enum.GetNames(enumType).ToList().Where(n => !n.Contains("NotSet")));
+                        var values = new List<string>(Enum.GetNames(enumType).Where(n => !n.Contains("NotSet")));
                         values.Insert(0, "Not set");
                         this.AvailableEnumValues = new ReadOnlyCollection<string>(values);
                         this.selectedEnum = this.AvailableEnumValues[0];
@@ -42,28 +42,28 @@ namespace LabSatApi_Reflection
                 }
             }
 
-            foreach (object o in property.GetCustomAttributes(false))
+            foreach (object attribute in property.GetCustomAttributes(false))
             {
-                PropertyInfo[] pis = o.GetType().GetProperties();
-                if (pis != null)
+                PropertyInfo[] attributeProperties = attribute.GetType().GetProperties();
+                if (attributeProperties != null)
                 {
-                    foreach (PropertyInfo pi in pis.Where(i => string.Equals(i.Name, "NoParamValue") || 
-                                                                string.Equals(i.Name, "SubSectionName") ||
-                                                                string.Equals(i.Name, "ParentParam")))
+                    foreach (PropertyInfo attributeProperty in attributeProperties.Where(i => string.Equals(i.Name, "NoParamValue") || 
+                                                                                              string.Equals(i.Name, "SubSectionName") ||
+                                                                                              string.Equals(i.Name, "ParentParam")))
                     {
-                        var v = pi.GetValue(o, null);
-                        switch (pi.Name)
+                        var attributeValue = attributeProperty.GetValue(attribute, null);
+                        switch (attributeProperty.Name)
                         {
                             case "ParentParam":
-                                this.ParentParam = (string)v;
+                                this.ParentParam = (string)attributeValue;
                                 break;
                             case "SubSectionName":
-                                this.SubSectionName = (string)v;
+                                this.SubSectionName = (string)attributeValue;
                                 break;
                             default:
-                                if (v is bool)
+                                if (attributeValue is bool)
                                 {
-                                    this.IsMethod = (bool)v;
+                                    this.IsMethod = (bool)attributeValue;
                                 }
                                 break;
                         }
@@ -246,10 +246,10 @@ namespace LabSatApi_Reflection
         {
             object returnItem = null;
 
-            double temp;
-            if (double.TryParse(newValue, out temp))
+            double doubleValue;
+            if (double.TryParse(newValue, out doubleValue))
             {
-                returnItem = temp;
+                returnItem = doubleValue;
             }
 
             return returnItem;
